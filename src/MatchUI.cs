@@ -201,7 +201,7 @@ public class MatchUI : MonoBehaviour
 
 		// Restart is offered only in single-player mode. It sits left of resume, offset by half of
 		// both button widths plus the gap.
-		if ((MatchController.InitParameters.gameMode == MatchController.InitParameters.GameMode.SinglePlayer)) {
+		if ((MatchController.InitParameters.gameMode == MatchController.GameMode.GameModeArcade)) {
 			UIButton restartGame = UIZoomButton.create(sprites2Toolkit, "restart-button.png", "restart-button.png", 0, 0);
 			restartGame.pixelsFromCenter(0, -(int)((restartGame.width + resumeGame.width) / UI.scaleFactor * 0.5 + delta), UIyAnchor.Center, UIxAnchor.Center);
 			restartGame.onTouchUpInside += obj => GameConstants.Instance.LoadGameScene();
@@ -214,7 +214,7 @@ public class MatchUI : MonoBehaviour
 		{
 			// In single-player mode leaving is immediate. In any other mode the pause menu is
 			// hidden and the loss warning is shown first.
-			if ((MatchController.InitParameters.gameMode == MatchController.InitParameters.GameMode.SinglePlayer)) 
+			if ((MatchController.InitParameters.gameMode == MatchController.GameMode.GameModeArcade)) 
 			{
 				Application.LoadLevel("MenuScene");
 			}

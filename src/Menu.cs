@@ -258,6 +258,7 @@ public class Menu : MonoBehaviour
 						// The reward marker is hidden only when a network is present, on the
 						// assumption the page could open.
 						mainMenuLayer.hideLikeReward(true);
+						PlayerSettings.instance.LikedFacebookPage();
 					}
 					GoBack();
 				}

@@ -70,6 +70,8 @@ public class RateAppLayer : LayerBase {
 		rate.pixelsFromCenter(60, 50);
 		rate.onTouchUpInside += (a)=>{
 			onDialogDone(true);
+			PlayerSettings.instance.Model.playerRatedApp = true;
+			PlayerSettings.instance.Save();
 			GGSupportMenu.instance.showRateApp(ConfigBase.instance.rateProvider);	
 			Analytics.instance.OnRateDialogClosed(true);
 		};
