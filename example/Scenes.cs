@@ -76,15 +76,19 @@ static class Scenes
 		cone.transform.localRotation = Quaternion.Euler(-90, 0, 0);
 		SetMesh(cone, new Vector3(0.05f, 0.05f, 1));
 		cone.AddComponent<Renderer>();
-		arrow.AddComponent<ArrowController>();
+		arrow.AddComponent<ArrowController>().arrowHitTarget = Sound("arrow-hit-target");
 
 		ArcherController player = Archer("Archer", stand).AddComponent<ArcherController>();
 		player.arrowPrefab = arrow;
+		player.stringBow = Sound("string-bow");
+		player.fireArrow = Sound("fire-arrow");
 		player.velocity = 40;
 		player.cameraPivotDisplace = new Vector3(0, targetHeight, 0);
 		player.cameraRadius = 1.5f;
 		AIController computer = Archer("Opponent", stand).AddComponent<AIController>();
 		computer.arrowPrefab = arrow;
+		computer.stringBow = player.stringBow;
+		computer.fireArrow = player.fireArrow;
 
 		Make("FpsCounter", null, Vector3.zero).AddComponent<FpsCounter>();
 		GameObject billboard = Make("Billboard", null, new Vector3(6, 3, 4));
@@ -92,12 +96,11 @@ static class Scenes
 		billboard.AddComponent<BillboardLaub>();
 
 		MatchController match = Make("MatchController", null, Vector3.zero).AddComponent<MatchController>();
-		// ---- MatchController inspector fields (lead: check against MatchController.cs) ----
+		// MatchController's inspector fields.
 		match.target = target;
 		match.player = player;
 		match.opponent = computer;
 		match.playerPosition = playerPosition;
-		// ---- end of MatchController fields ----
 	}
 
 	static void Toolkits()
@@ -112,6 +115,14 @@ static class Scenes
 		g.transform.parent = parent;
 		g.transform.localPosition = localPosition;
 		return g;
+	}
+
+	// The sounds are missing: blank clips named for their use.
+	static AudioClip Sound(string name)
+	{
+		AudioClip clip = new AudioClip();
+		clip.name = name;
+		return clip;
 	}
 
 	static void SetMesh(GameObject g, Vector3 size)
