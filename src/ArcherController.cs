@@ -95,6 +95,8 @@ public class ArcherController : PlayerBase {
 	new void Update () {
 		if (match.isPaused) {
 			aiming = false;
+			// A finger lifted during the pause is never seen, so the hold ends here.
+			mouseDown = false;
 			match.ui.HideControllerTutorial();
 			return;
 		}

@@ -31,7 +31,7 @@ public class GGGiftizPluginAndroid : GGGiftizPlugin {
     public static new GGGiftizPlugin instance { 
         get { 
             if (instance_ == null) {
-               instance_ = new GGGiftizPlugin();
+               instance_ = new GGGiftizPluginAndroid();
             }
             return instance_;
         }

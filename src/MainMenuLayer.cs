@@ -111,7 +111,7 @@ public class MainMenuLayer : LayerBase {
 
 		var like = UIZoomButton.create(fonts,  "like-button.png", "like-button.png",0,0);
 		
-		like.pixelsFromBottomRight(
+		like.pixelsFromTopLeft(
 		    (int)((Screen.height - like.height - 10 * UI.scaleFactor)/UI.scaleFactor),
             (int)((Screen.width - like.width - 10 * UI.scaleFactor)/UI.scaleFactor));
 		
@@ -178,8 +178,7 @@ public class MainMenuLayer : LayerBase {
 
 		foreach(var promo in ConfigBase.instance.promoItems)
 		{
-			// Each promo returns its width so the next is placed further left; promos without a
-			// badge return 0 and so overlap the next one.
+			// Each promo returns its width so the next is placed further left.
 			rightCommercialX -= createPromoButton(fonts, promo, heightForCommercial, commercialSize, rightCommercialX);	
 		}
 		
@@ -247,9 +246,10 @@ public class MainMenuLayer : LayerBase {
 		                                                  (int)((button.position.x + (button.width*0.5f - badge.width*0.75f)) / UI.scaleFactor),
 		                                UIyAnchor.Top, UIxAnchor.Left);
 
-		// Only acts on the league badge field, which is still null for the first call, so it has
-		// no effect when badges are created.
-		showLeagueExclamationBadge(false);
+		// The new badge starts hidden; Menu shows it when it applies.
+		Color c = badge.color;
+		c.a = 0;
+		badge.color = c;
 
 		return badge;
 	}
@@ -277,7 +277,7 @@ public class MainMenuLayer : LayerBase {
 	
 		if(promo.badgeName == null || promo.badgeName == string.Empty)
 		{
-			return 0f;
+			return commercialSize * scale + 5 * UI.scaleFactor;
 		}
 		
 		var commercialBanner = fonts.addSprite(promo.badgeName, 0,0);

@@ -368,8 +368,12 @@ public class Menu : MonoBehaviour
 				leagueLayer.hidden = true;
 				SetActiveLayer(leagueLayer, false);
 				// Removes selectCountry from history just pushed, so Back from the new league
-				// returns past the country picker rather than to it.
-				history.Pop();					    
+				// returns past the country picker rather than to it. Nothing was pushed when the
+				// switch was ignored mid-slide.
+				if(activeLayer == leagueLayer)
+				{
+					history.Pop();
+				}
 			}
 		};
 		

@@ -98,7 +98,7 @@ public class SuccessDialog : LayerBase
 	/// </summary>
 	public void SetCoins(int coinCount)
 	{
-		float scrY = 0f;
+		float scrY = 10f;
 		
 		string text = "Coins: +" + coinCount.ToString();
 		coins.text = text;

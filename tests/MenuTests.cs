@@ -178,6 +178,27 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void WithoutTheRewardButtonLikeSitsBottomRightAndPromosSideBySide()
+	{
+		Application.persistentDataPath = NewDir();
+		ConfigBase config = ConfigBase.instance;
+		var promos = config.promoItems;
+		config.useGiftiz = false;
+		config.promoItems = new() { new() { iconName = "promo-a.png" }, new() { iconName = "promo-b.png" } };
+		UIToolkit toolkit = new GameObject("UIToolkit-Layout").AddComponent<UIToolkit>();
+		MainMenuLayer layer = new MainMenuLayer();
+		layer.Init(toolkit, toolkit, toolkit);
+		config.useGiftiz = true;
+		config.promoItems = promos;
+		UIListItem like = UI.ListVisible().Find(i => i.name == "like-button.png");
+		UIListItem a = UI.ListVisible().Find(i => i.name == "promo-a.png"), b = UI.ListVisible().Find(i => i.name == "promo-b.png");
+		layer.hidden = true;
+		Object.Destroy(toolkit.gameObject);
+		Assert.Equal((886f, 566f), (like.x, like.y));
+		Assert.True(b.x + b.width <= a.x);
+	}
+
+	[Fact]
 	public void RewardButtonReloadsWhenTheServiceStatusChanges()
 	{
 		AndroidJavaClass.Register("com.oblador.unityutil.GGGiftizPlugin", new GGGiftizJavaPlugin());
@@ -189,6 +210,8 @@ public class MenuTests
 		GGGiftizPlugin.instance.ButtonClicked();
 		Assert.Contains(UI.ListVisible(), i => i.name == "giftiz_logo_self.png");
 		Assert.DoesNotContain(UI.ListVisible(), i => i.name == "giftiz_logo_badge_self.png");
+		GGGiftizPluginAndroid.instance.MissionComplete();
+		Assert.Contains(UI.ListVisible(), i => i.name == "giftiz_logo_badge_self.png");
 		Object.Destroy(giftiz.gameObject);
 		Object.Destroy(toolkit.gameObject);
 	}
