@@ -269,7 +269,7 @@ public class MatchController : MonoBehaviour
 			GGGiftizPlugin.instance.MissionComplete();
 
 		string text = (won ? "You won!" : "You lost!") + (newRank > rank ? " New level: " : " ") + "Level " + (newRank + 1) + " " + settings.NameForRank(newRank);
-		ui.ShowSccessDialog(text, score, coins, progress, newRank > rank ? 1f : settings.RankProgress(), OnSuccessDialogDone);
+		ui.ShowSuccessDialog(text, score, coins, progress, newRank > rank ? 1f : settings.RankProgress(), OnSuccessDialogDone);
 	}
 
 	void OnSuccessDialogDone()

@@ -68,7 +68,7 @@ public class MatchUI : MonoBehaviour
 	UISprite lineBackground;
 	UITextInstance bigText;
 
-	// inteprolation for progress bar
+	// interpolation for progress bar
 	private float progressTime, progressDuration, progressStartVal, progressEndVal;
 	private bool inProgressAnimation;
 
@@ -86,8 +86,8 @@ public class MatchUI : MonoBehaviour
 	public void AimVisible(bool visible)
 	{
 		aim.hidden = !visible;
-		float targetAplha = visible? 1f : 0f;
-		aim.alphaTo(0.1f, targetAplha, Easing.Linear.easeIn);
+		float targetAlpha = visible? 1f : 0f;
+		aim.alphaTo(0.1f, targetAlpha, Easing.Linear.easeIn);
 	}
 
 	void animateProgress(float duration, float start, float end)
@@ -360,10 +360,6 @@ public class MatchUI : MonoBehaviour
 	{
 		controller.hidden = false;
 
-		Vector3 scale = controllerScale;
-		// This zero-scale copy is never applied. Only the alpha fade runs.
-		scale.x = scale.y = 0;
-
 		controller.alphaFromTo(0.5f, 0, 1, Easing.Linear.easeOut);
 	}
 
@@ -506,7 +502,7 @@ public class MatchUI : MonoBehaviour
 
 	}
 
-	public void ShowSccessDialog(string mainText, int score, int coins, float startValue, float endValue, OnCompleteDelegate onComplete)
+	public void ShowSuccessDialog(string mainText, int score, int coins, float startValue, float endValue, OnCompleteDelegate onComplete)
 	{
 		successDialog.SetMainText(mainText);
 		successDialog.SetScore(score);
@@ -517,7 +513,7 @@ public class MatchUI : MonoBehaviour
 
 	IEnumerator doShowSuccessDialog(float startValue, float endValue, OnCompleteDelegate onComplete)
 	{
-		// Waiting one frame lets the values set in ShowSccessDialog be applied before the dialog
+		// Waiting one frame lets the values set in ShowSuccessDialog be applied before the dialog
 		// is shown and slid in.
 		yield return null;
 		successDialog.hidden = false;
