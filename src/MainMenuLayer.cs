@@ -12,7 +12,7 @@ public class MainMenuLayer : LayerBase {
     /// <summary>
     /// Depth passed to the large menu buttons.
     /// </summary>
-    private int buttonz = 4;
+    private int buttonDepth = 4;
 
     public event OnClickAction onArcade;
     public event OnClickAction onLeague;
@@ -65,12 +65,12 @@ public class MainMenuLayer : LayerBase {
         float padding = 10;
 
         beginUpdates();
-        arcade = GGZoomButton.create(sprites2, "arcade-button.png", "arcade-button.png", 0,0, buttonz);
+        arcade = GGZoomButton.create(sprites2, "arcade-button.png", "arcade-button.png", 0,0, buttonDepth);
         
         // Fits three buttons and three paddings across the screen, never scaling up; e.g. width
         // 800, padding 10 and a 300-wide button give (800-30)/3/300 ≈ 0.86.
-        float scalamu = Mathf.Min(1f, (Screen.width-padding*3)/3/arcade.width);
-		Vector3 scaleVector = new Vector3(scalamu, scalamu, arcade.localScale.z);
+        float buttonScale = Mathf.Min(1f, (Screen.width-padding*3)/3/arcade.width);
+		Vector3 scaleVector = new Vector3(buttonScale, buttonScale, arcade.localScale.z);
         arcade.localScale = scaleVector;
 
         // Arcade is placed first as the rightmost of three centred buttons; league and tournament
@@ -85,7 +85,7 @@ public class MainMenuLayer : LayerBase {
 		    onArcade();
 		};
 		
-		var league = GGZoomButton.create(sprites2, "league-button.png", "league-button.png", 0,0, buttonz);
+		var league = GGZoomButton.create(sprites2, "league-button.png", "league-button.png", 0,0, buttonDepth);
 		league.localScale = scaleVector;
 		league.pixelsFromTopLeft(
                                 (int)((-arcade.localPosition.y - arcade.height * 0.5f) / UI.scaleFactor), 
@@ -97,7 +97,7 @@ public class MainMenuLayer : LayerBase {
 		    onLeague();
 		};
 		
-		var tournament = GGZoomButton.create(fonts, "tournament-button.png", "tournament-button.png", 0,0, buttonz);
+		var tournament = GGZoomButton.create(fonts, "tournament-button.png", "tournament-button.png", 0,0, buttonDepth);
 		tournament.localScale = scaleVector;
 		tournament.pixelsFromTopLeft(
                                     (int)((-arcade.localPosition.y - arcade.height * 0.5f) / UI.scaleFactor), 
@@ -219,8 +219,8 @@ public class MainMenuLayer : LayerBase {
 		starY = (-icon.localPosition.y - icon.height * 0.5f) / UI.scaleFactor;
 		starX = progressBack.localPosition.x / UI.scaleFactor;
 		
-		UITextInstance rankLabel2 = futura.addTextInstance(levelLabel);
-		rankLabel2.pixelsFromTopLeft((int)(starY - (rankLabel2.height*0.5f + padding * 0.25f) / UI.scaleFactor), (int)(starX));				
+		UITextInstance rankLabel = futura.addTextInstance(levelLabel);
+		rankLabel.pixelsFromTopLeft((int)(starY - (rankLabel.height*0.5f + padding * 0.25f) / UI.scaleFactor), (int)(starX));				
 		
 		addChild(arcade);
 		addChild(league);
@@ -233,7 +233,7 @@ public class MainMenuLayer : LayerBase {
 		addChild(like);
 		addChild(tournament);
 		addChild(scoreLabel);
-		addChild(rankLabel2);		
+		addChild(rankLabel);		
 		endUpdates();
 	}
 
