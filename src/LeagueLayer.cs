@@ -156,14 +156,14 @@ public class LeagueLayer : LayerBase {
 			
 			// Width available to each side's name: half the panel, minus a quarter of the button,
 			// minus the vs sprite.
-			float flagAndNameY = panelRight1.width - actionButton.width * 0.25f - vsSprite.width;
+			float flagAndNameWidth = panelRight1.width - actionButton.width * 0.25f - vsSprite.width;
 			
 			// The player goes on the left and the opponent on the right, each offset 0.7 of that
 			// width from the centre.
-			CreateFlagAndName( player.flag, player.name, -panelRight1.localPosition.y + panelRight1.height * 0.5f, panelCenterXWithControls - flagAndNameY * 0.7f, flagAndNameY);
+			CreateFlagAndName( player.flag, player.name, -panelRight1.localPosition.y + panelRight1.height * 0.5f, panelCenterXWithControls - flagAndNameWidth * 0.7f, flagAndNameWidth);
 			
 			LeagueMemberDAO opponent = league.NextOpponent();
-			CreateFlagAndName( opponent.flag, opponent.name, -panelRight1.localPosition.y + panelRight1.height * 0.5f, panelCenterXWithControls + flagAndNameY * 0.7f, flagAndNameY);
+			CreateFlagAndName( opponent.flag, opponent.name, -panelRight1.localPosition.y + panelRight1.height * 0.5f, panelCenterXWithControls + flagAndNameWidth * 0.7f, flagAndNameWidth);
 			
 			clockOnButton = sprites.addSprite( "clock-icon.png", 0, 0);
 			
@@ -190,14 +190,14 @@ public class LeagueLayer : LayerBase {
 		else {
 			// No opponent once the league is over. The player's flag sits on the left, with the
 			// final rank to its right.
-			float flagAndNameY = panelRight1.width - actionButton.width * 0.25f;
+			float flagAndNameWidth = panelRight1.width - actionButton.width * 0.25f;
 			float y = -panelRight1.localPosition.y + panelRight1.height * 0.5f;
-			float x = panelCenterXWithControls - flagAndNameY * 0.7f;
-			CreateFlagAndName( player.flag, player.name, y, x, flagAndNameY * 0.4f );
+			float x = panelCenterXWithControls - flagAndNameWidth * 0.7f;
+			CreateFlagAndName( player.flag, player.name, y, x, flagAndNameWidth * 0.4f );
 
 			// RankForMember is zero-based here, so 0 is shown as "Rank: 1 place".
 			UITextInstance rank = futura19.addTextInstance( "Rank: " + (league.RankForMember( player ) + 1) + " place" );
-			rank.pixelsFromTopLeft( (int)( (y - rank.height * 0.5f ) / UI.scaleFactor), (int) ( (x + flagAndNameY * 0.3f) / UI.scaleFactor) );
+			rank.pixelsFromTopLeft( (int)( (y - rank.height * 0.5f ) / UI.scaleFactor), (int) ( (x + flagAndNameWidth * 0.3f) / UI.scaleFactor) );
 			addChild( rank );
 		}
 
@@ -422,19 +422,19 @@ public class LeagueLayer : LayerBase {
 			addChild( name );
 
 			int newRank = controller.RankForMember( leagueMember );
-			int oldR = leagueMember.prevRank;
-			string ruByImage = null;
+			int oldRank = leagueMember.prevRank;
+			string rankChangeImage = null;
 			// A larger rank number is a lower place, so the arrow points down; equal ranks get no
 			// arrow. prevRank must use the same numbering as RankForMember.
-			if(oldR < newRank) {
-				ruByImage = "down-arrow.png";
+			if(oldRank < newRank) {
+				rankChangeImage = "down-arrow.png";
 			}
-			else if( oldR > newRank) {
-				ruByImage = "up-arrow.png";
+			else if( oldRank > newRank) {
+				rankChangeImage = "up-arrow.png";
 			}
 
-			if(ruByImage != null) {
-				UISprite image = sprites.addSprite( ruByImage, 0, 0);
+			if(rankChangeImage != null) {
+				UISprite image = sprites.addSprite( rankChangeImage, 0, 0);
 				image.pixelsFromTopLeft( (int)(y + pixelsBetweenRows * 0.5f - image.height * 0.5f / UI.scaleFactor), (int)(x + rankOffset + pointsOffset + rankWidth) );
 				addChild( image );
 			}
