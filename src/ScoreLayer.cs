@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class ScoreLayer: LayerBase
 {
-	private UITextInstance text, text2, text3, text4;
+	private UITextInstance continueText, resultText, scoreOneText, scoreTwoText;
 	private UISprite flagOne, flagTwo;
 	private float paddingy;
 	
@@ -29,21 +29,21 @@ public class ScoreLayer: LayerBase
 		
 		paddingy = 5 * UI.scaleFactor;
 		
-		text2 = futura19.addTextInstance("You win", 0,0);
-		text2.pixelsFromTopLeft((int)(( - flagOne.localPosition.y - text2.height - 6 * paddingy) / UI.scaleFactor), (int)((Screen.width - text2.width) * 0.5f / UI.scaleFactor));
-		this.addChild(text2);
+		resultText = futura19.addTextInstance("You win", 0,0);
+		resultText.pixelsFromTopLeft((int)(( - flagOne.localPosition.y - resultText.height - 6 * paddingy) / UI.scaleFactor), (int)((Screen.width - resultText.width) * 0.5f / UI.scaleFactor));
+		this.addChild(resultText);
 		
-		text3 = futura19.addTextInstance("0", 0,0);
-		text3.pixelsFromTopLeft((int)(( - flagOne.localPosition.y + flagOne.height + paddingy) / UI.scaleFactor), (int)((flagOne.localPosition.x + (flagOne.width - text3.width)*0.5f)/ UI.scaleFactor));
-		this.addChild(text3);
+		scoreOneText = futura19.addTextInstance("0", 0,0);
+		scoreOneText.pixelsFromTopLeft((int)(( - flagOne.localPosition.y + flagOne.height + paddingy) / UI.scaleFactor), (int)((flagOne.localPosition.x + (flagOne.width - scoreOneText.width)*0.5f)/ UI.scaleFactor));
+		this.addChild(scoreOneText);
 		
-		text4 = futura19.addTextInstance("0", 0,0);
-		text4.pixelsFromTopLeft((int)(( - flagTwo.localPosition.y + flagTwo.height + paddingy) / UI.scaleFactor), (int)((flagTwo.localPosition.x + (flagTwo.width - text4.width)*0.5f)/ UI.scaleFactor));
-		this.addChild(text4);
+		scoreTwoText = futura19.addTextInstance("0", 0,0);
+		scoreTwoText.pixelsFromTopLeft((int)(( - flagTwo.localPosition.y + flagTwo.height + paddingy) / UI.scaleFactor), (int)((flagTwo.localPosition.x + (flagTwo.width - scoreTwoText.width)*0.5f)/ UI.scaleFactor));
+		this.addChild(scoreTwoText);
 		
-		text = futura19.addTextInstance("Touch to continue...",0,0);
-		text.pixelsFromTopLeft(Screen.height *2 / 3 / UI.scaleFactor, (int)((Screen.width - text.width) * 0.5f / UI.scaleFactor));
-		this.addChild(text);
+		continueText = futura19.addTextInstance("Touch to continue...",0,0);
+		continueText.pixelsFromTopLeft(Screen.height *2 / 3 / UI.scaleFactor, (int)((Screen.width - continueText.width) * 0.5f / UI.scaleFactor));
+		this.addChild(continueText);
 	}
 	
 	public void setScore(int scoreOne, int scoreTwo)
@@ -54,14 +54,14 @@ public class ScoreLayer: LayerBase
 		} else  {
 			winner = "You lost!";
 		}
-		text2.text = winner;
+		resultText.text = winner;
 		// Text width changes with the new strings, so every label is recentred after it is set.
-		text2.pixelsFromTopLeft((int)(( - flagOne.localPosition.y - text2.height - 6 * paddingy) / UI.scaleFactor), (int)((Screen.width - text2.width) * 0.5f / UI.scaleFactor));
+		resultText.pixelsFromTopLeft((int)(( - flagOne.localPosition.y - resultText.height - 6 * paddingy) / UI.scaleFactor), (int)((Screen.width - resultText.width) * 0.5f / UI.scaleFactor));
 		
-		text3.text = scoreOne.ToString();
-		text4.text = scoreTwo.ToString();
+		scoreOneText.text = scoreOne.ToString();
+		scoreTwoText.text = scoreTwo.ToString();
 		
-		text3.pixelsFromTopLeft((int)(( - flagOne.localPosition.y + flagOne.height + paddingy) / UI.scaleFactor), (int)((flagOne.localPosition.x + (flagOne.width - text3.width)*0.5f)/ UI.scaleFactor));
-		text4.pixelsFromTopLeft((int)(( - flagTwo.localPosition.y + flagTwo.height + paddingy) / UI.scaleFactor), (int)((flagTwo.localPosition.x + (flagTwo.width - text4.width)*0.5f)/ UI.scaleFactor));
+		scoreOneText.pixelsFromTopLeft((int)(( - flagOne.localPosition.y + flagOne.height + paddingy) / UI.scaleFactor), (int)((flagOne.localPosition.x + (flagOne.width - scoreOneText.width)*0.5f)/ UI.scaleFactor));
+		scoreTwoText.pixelsFromTopLeft((int)(( - flagTwo.localPosition.y + flagTwo.height + paddingy) / UI.scaleFactor), (int)((flagTwo.localPosition.x + (flagTwo.width - scoreTwoText.width)*0.5f)/ UI.scaleFactor));
 	}
 }
