@@ -169,9 +169,9 @@ public class ScoreBoardLayer : LayerBase {
 			addChild(fillPointSprite);
 
 
-			ScoreLight fullscore = new ScoreLight(pointLightSprite,
+			ScoreLight scoreLight = new ScoreLight(pointLightSprite,
 				fillPointSprite);
-			playerScores.Add(fullscore);
+			playerScores.Add(scoreLight);
 
 			lightY -= pointLightSprite.height + pointMargin;
 		}
@@ -188,11 +188,11 @@ public class ScoreBoardLayer : LayerBase {
 		if (index >= scores.Count || index < 0)
 			return;
 
-		List<ScoreLight> scores2 = scores[index];
-		int cSize = scores2.Count;
-		for(int i = 0; i < cSize; ++i)
+		List<ScoreLight> playerScores = scores[index];
+		int lightCount = playerScores.Count;
+		for(int i = 0; i < lightCount; ++i)
 		{
-			ScoreLight sc = scores2[i];
+			ScoreLight sc = playerScores[i];
 			UISprite fillSprite = sc.light;
 
 			Color col = fillSprite.color;
