@@ -80,7 +80,7 @@ public class TournamentLayer : LayerBase
 		// With an 80px box the pitch is about 106.7px and the gap about 26.7px.
 		float yPosFor1stMatch =  boxHeight / 0.75f;
 		float spacingBetweenMatches =  yPosFor1stMatch - boxHeight;
-		float totalMatchesheight = yPosFor1stMatch * (matchesRound0.Count);
+		float totalMatchesHeight = yPosFor1stMatch * (matchesRound0.Count);
 
 		// This works out to the same 90% of the screen width as above. It is used to centre the
 		// bracket horizontally.
@@ -89,9 +89,9 @@ public class TournamentLayer : LayerBase
 		Vector3 smallFlagScale = new Vector3(1,1,1);
         Vector3 smallFlagPanelScale = new Vector3(1,1,1);
 		float startPosX = (Screen.width - x) * 0.5f;
-		float currentPosY = topBarHeight + (availableHeight - totalMatchesheight) * 0.5f;
+		float currentPosY = topBarHeight + (availableHeight - totalMatchesHeight) * 0.5f;
 		float endLinePos = 0;
-		float linefinalPosY = 0;
+		float lineFinalPosX = 0;
 		
 		for(int i = 0; i < matchesRound0.Count; i ++)
 		{
@@ -165,7 +165,7 @@ public class TournamentLayer : LayerBase
 					// midpoint, raised by a quarter box, becomes the top of the first semi-final
 					// box, and the arrow's right end becomes that column's x.
 					endLinePos = (-vLine1.localPosition.y + vLine1.height * 0.5f)  - box1.height * 0.25f;
-					linefinalPosY = lineArrow1.localPosition.x + lineArrow1.width;
+					lineFinalPosX = lineArrow1.localPosition.x + lineArrow1.width;
 				}
 			}
 			currentPosY += yPosFor1stMatch;
@@ -175,7 +175,7 @@ public class TournamentLayer : LayerBase
 		// midpoint between the two teams feeding into it.
 		float yPosFor1stMatchRound2 = yPosFor1stMatch * 2;
 
-		startPosX = linefinalPosY;
+		startPosX = lineFinalPosX;
 		currentPosY = endLinePos;
 		
 		Vector2 drawLinePos1 = new Vector2(0f, 0f);
@@ -320,11 +320,11 @@ public class TournamentLayer : LayerBase
 
 		if(flag2Filename != null)
 		{
-			UISprite flag1 = sprites.addSprite(flag2Filename, 0, 0, 0);
+			UISprite flag2 = sprites.addSprite(flag2Filename, 0, 0, 0);
 
-			flag1.scale = smallFlagScale;
-			flag1.pixelsFromTopLeft((int)((-box.localPosition.y + (box.height - flag1.height * 0.9f) * 0.5f)/ UI.scaleFactor) , (int)((box.localPosition.x + (box.width - flag1.width * 0.95f) * 0.5f) / UI.scaleFactor));
-			addChild(flag1);
+			flag2.scale = smallFlagScale;
+			flag2.pixelsFromTopLeft((int)((-box.localPosition.y + (box.height - flag2.height * 0.9f) * 0.5f)/ UI.scaleFactor) , (int)((box.localPosition.x + (box.width - flag2.width * 0.95f) * 0.5f) / UI.scaleFactor));
+			addChild(flag2);
 		}
 	}
 
@@ -403,9 +403,9 @@ public class TournamentLayer : LayerBase
 
 		leftPanelCenter.pixelsFromTopLeft((int)(topBarHeight / UI.scaleFactor), (int)(horizontalMiddle / UI.scaleFactor));
 
-		Color leftPamelColor = leftPanelCenter.color;
-		leftPamelColor.a = 0.25f;
-		leftPanelCenter.color = leftPamelColor;
+		Color leftPanelColor = leftPanelCenter.color;
+		leftPanelColor.a = 0.25f;
+		leftPanelCenter.color = leftPanelColor;
 		addChild(leftPanelCenter);
 
 		UISprite rightPanelCenter = sprites2.addSprite("panel-center.png");
@@ -413,7 +413,7 @@ public class TournamentLayer : LayerBase
 		// symmetric panel centred on horizontalMiddle.
 		rightPanelCenter.setSize(-finalPanelWidth*0.5f, leftPanelCenter.height);
 		rightPanelCenter.pixelsFromTopLeft((int)(-leftPanelCenter.localPosition.y / UI.scaleFactor), (int)(horizontalMiddle / UI.scaleFactor));
-		rightPanelCenter.color = leftPamelColor;
+		rightPanelCenter.color = leftPanelColor;
 		addChild(rightPanelCenter);
 		
 		if(!tournament.isTournamentComplete())
