@@ -19,13 +19,12 @@ public class PlayerPosition : MonoBehaviour
     /// </summary>
     public void SetIdlePositionForCamera(CameraController camera)
     {
-        Transform cameraTransform = this.transform;
-        Vector3 position = cameraTransform.position;
+        Transform playerPositionTransform = this.transform;
+        Vector3 position = playerPositionTransform.position;
 		Vector3 targetPos = this.match.target.transform.position;
 		Vector3 rotate = (targetPos - position);
-		Quaternion temp = Quaternion.LookRotation(rotate);
-        cameraTransform.rotation = temp;
-        Vector3 newPosition = position + cameraTransform.TransformDirection(this.cameraOfsetForIdlePosition);
+        playerPositionTransform.rotation = Quaternion.LookRotation(rotate);
+        Vector3 newPosition = position + playerPositionTransform.TransformDirection(this.cameraOfsetForIdlePosition);
         Quaternion newRotation = Quaternion.LookRotation(position - newPosition) * Quaternion.AngleAxis(this.cameraAngleOffset.x, Vector3.left);
         camera.SetIdleTransform(newPosition, newRotation);
     }
