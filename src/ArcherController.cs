@@ -101,7 +101,7 @@ public class ArcherController : PlayerBase {
 			return;
 		}
 		// Nothing to aim until ShootArrow has created an arrow.
-		if (!(bool)arrow)
+		if (!arrow)
 			return;
 		if (arrow) {
 			arrow.transform.position = rfist.position;

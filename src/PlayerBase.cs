@@ -113,8 +113,8 @@ public class PlayerBase : MonoBehaviour
 
 		for (int i = 0; i<target.childCount; i++)
 		{
-			Transform transformFinded = Search(target.GetChild(i), name);
-			if (transformFinded != null) return transformFinded;
+			Transform foundTransform = Search(target.GetChild(i), name);
+			if (foundTransform != null) return foundTransform;
 		}
 		return null;
 	}

@@ -33,7 +33,7 @@ public class SelectCountryLayer : LayerBase
 		float h = Screen.height - backSprite.sourceSize.y - UI.scaleFactor * 60 - title.height;
 
 		int columns = 3;
-		int rows = (int)Mathf.Ceil((float)flagSpriteFilenames.Length / (float)columns);
+		int rows = (int)Mathf.Ceil((float)flagSpriteFilenames.Length / columns);
 
 		int row = 0;
 		int column = 0;
