@@ -73,14 +73,13 @@ public class LeagueController {
 		return members;
 	}
 
-	// Set points of a computer match: a round won gives 2, a tie 1 each, until one side has 6 and
+	// Set points of a computer match, awarded as in a played one, until one side has won and has
 	// more than the other. A higher difficulty shoots better.
 	internal static int[] SimulateMatch(int difficulty1, int difficulty2) {
 		int[] points = new int[2];
-		while (Mathf.Max(points[0], points[1]) < 6 || points[0] == points[1]) {
+		while (!MatchController.IsMatchOver(points) || points[0] == points[1]) {
 			int s1 = Random.Range(0, 10) + 2 * difficulty1, s2 = Random.Range(0, 10) + 2 * difficulty2;
-			points[0] += s1 > s2 ? 2 : s1 == s2 ? 1 : 0;
-			points[1] += s2 > s1 ? 2 : s1 == s2 ? 1 : 0;
+			MatchController.AwardRound(points, s1, s2);
 		}
 		return points;
 	}
