@@ -77,7 +77,7 @@ public static class UI
 	// Visible: not hidden itself or through a parent, toolkit alive, alpha above 0.
 	internal static bool Visible(UIObject o)
 	{
-		if (!(bool)o.manager || o.color.a <= 0)
+		if (!o.manager || o.color.a <= 0)
 			return false;
 		for (; o != null; o = o.parentUIObject)
 			if (o.hidden)

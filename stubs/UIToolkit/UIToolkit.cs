@@ -10,8 +10,8 @@ public class UIToolkit : MonoBehaviour
 
 	void Awake()
 	{
-		UI.toolkits.RemoveAll(t => !(bool)t);
-		UI.all.RemoveAll(o => !(bool)o.manager);
+		UI.toolkits.RemoveAll(t => !t);
+		UI.all.RemoveAll(o => !o.manager);
 		UI.toolkits.Add(this);
 	}
 
